@@ -1,0 +1,13 @@
+namespace LantaNia.AppModel
+{
+    [Serializable]
+    [SQLite.Table("FeesHolydays")]
+    public class AppFeesHolydayModel
+    {
+        [SQLite.PrimaryKey]
+        public string Holiday { get; set; } = "";
+        public string Note { get; set; } = "";
+    }
+
+
+}
