@@ -1,4 +1,3 @@
-using Microsoft.Maui.Maps;
 
 namespace LantaNia;
 

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.Maui.Media;
 using Microsoft.Maui.Platform;
 using Microsoft.Maui.Storage;
@@ -7,7 +6,6 @@ using System.Collections.Generic;
 using LantaNia.AppLogic;
 using LantaNia.AppModel;
 using LantaNia.AppServices;
-using LantaNia.AppTask;
 namespace LantaNia;
 
 public partial class MsgPage : ContentPage

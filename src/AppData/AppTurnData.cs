@@ -2,9 +2,7 @@ using LantaNia.AppModel;
 using System.Net.Http.Json;
 using Newtonsoft.Json;
 using System.Text.Json.Serialization;
-using Plugin.LocalNotification;
 using LantaNia.AppViews;
-using CommunityToolkit.Maui.Core.Extensions;
 using System.Collections.ObjectModel;
 using LantaNia.AppLibs;
 

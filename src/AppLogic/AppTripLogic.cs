@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 
 using LantaNia.AppModel;
 using LantaNia.AppData;
-using Microsoft.Maui.Maps;
 using LantaNia.AppLibs;
 
 namespace LantaNia.AppLogic

@@ -4,6 +4,7 @@ using System.Text;
 using Microsoft.Maui.Graphics.Platform;
 using System.Net.Mail;
 using Microsoft.VisualBasic;
+using FileSystem = Microsoft.Maui.Storage.FileSystem;
 using LantaNia.AppServices;
 
 namespace LantaNia.AppModel

@@ -4,9 +4,6 @@ using Microsoft.Maui.Controls.PlatformConfiguration.AndroidSpecific;
 using Newtonsoft.Json.Linq;
 using Plugin.Maui.Audio;
 using LantaNia.AppViews;
-using LantaNia.Communication;
-using LantaNia.CommonMethods;
-using LantaNia.Entities.Users;
 
 namespace LantaNia.AppViews;
 

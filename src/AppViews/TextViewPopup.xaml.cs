@@ -1,7 +1,5 @@
-using Plugin.LocalNotification;
 
 using CommunityToolkit.Maui.Views;
-using CommunityToolkit.Maui.Core.Views;
 
 using System;
 using System.Diagnostics;

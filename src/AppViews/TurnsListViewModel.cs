@@ -3,11 +3,9 @@ using System.Windows.Input;
 
 using CommunityToolkit.Maui;
 using CommunityToolkit.Maui.Extensions;
-using CommunityToolkit.Maui.Core.Views;
 
 using LantaNia.AppModel;
 using LantaNia.AppLibs;
-using Plugin.LocalNotification;
 
 namespace LantaNia.AppViews;
 

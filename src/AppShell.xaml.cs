@@ -1,0 +1,9 @@
+namespace LantaNia;
+
+public partial class AppShell : Shell
+{
+    public AppShell()
+    {
+        InitializeComponent();
+    }
+}

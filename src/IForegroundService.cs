@@ -1,0 +1,8 @@
+namespace LantaNia;
+
+public interface IForegroundService
+{
+    void Start();
+    void Stop();
+    bool IsRunning();
+}
