@@ -113,11 +113,13 @@ namespace LantaNia.AppData
         {
             try
             {
+                // Taken before GetCurToken, which may read the stored user back into Gbl.User.Model.
+                string FCMToken = Gbl.User.Model.App_FCM_Token;
                 string Token = await Gbl.GetCurToken();
                 HttpContent lvPostData = new FormUrlEncodedContent(new[]
                 {
                     new KeyValuePair<string, string>("Token", Token),
-                    new KeyValuePair<string, string>("FCMToken", Gbl.User.Model.App_FCM_Token),
+                    new KeyValuePair<string, string>("FCMToken", FCMToken),
                 });
                 LastJsonResp = await AppServices.HttpHelper.HttpPostRequest("Client/SaveFCMToken", lvPostData);
             }

@@ -135,7 +135,7 @@ namespace LantaNia.AppModel
             try
             {
                 string file = Path.Combine(FileSystem.Current.AppDataDirectory, "LantaNiaLog.txt");
-                using FileStream outputStream = File.OpenWrite(file);
+                using FileStream outputStream = new FileStream(file, FileMode.Append);
                 using StreamWriter streamWriter = new StreamWriter(outputStream);
                 await streamWriter.WriteAsync(Msg);
                 Console.WriteLine(Msg);

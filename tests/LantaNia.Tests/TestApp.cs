@@ -1,11 +1,16 @@
+using LantaNia.AppData;
+using LantaNia.AppModel;
 using LantaNia.Host;
+using LantaNia.Server;
+using Microsoft.AspNetCore.Builder;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace LantaNia.Tests;
 
 /// <summary>
-/// One phone and one started app for the whole test run, as Gbl and Application.Current are static.
+/// One phone, one API server and one started app for the whole test run, as Gbl and
+/// Application.Current are static.
 /// </summary>
 public static class TestApp
 {
@@ -17,6 +22,9 @@ public static class TestApp
         {
             if (window == null)
             {
+                WebApplication server = ApiServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
+                server.StartAsync().Wait();
+                AppConfigModel.UrlApi = server.Urls.First() + "/api/";
                 Phone.Setup();
                 window = Phone.Start();
             }
@@ -25,6 +33,22 @@ public static class TestApp
     }
 
     public static Shell Shell => (Shell)Window.Page!;
+
+    /// <summary>
+    /// Logs in as the app does: the server's client becomes the one stored user.
+    /// </summary>
+    public static async Task LogIn(string email, string password)
+    {
+        _ = Window;
+        await new SQLiteHelper().db.ExecuteAsync("DELETE FROM Users");
+        Gbl.User.Model = new AppUserModel { Email = email, Password = password };
+        Assert.Equal("", await Gbl.User.ReadFromServer());
+        await Gbl.User.Save();
+    }
+
+    public static Task LogInRider() => LogIn("ana@example.com", "ana-pass-1");
+
+    public static Task LogInPartner() => LogIn("hotel@example.com", "hotel-pass-2");
 
     public static async Task Until(Func<bool> condition, int seconds = 10)
     {

@@ -1,0 +1,67 @@
+using LantaNia.AppModel;
+using LantaNia.AppServices;
+using LantaNia.Server;
+
+namespace LantaNia.Tests;
+
+public class UserTests
+{
+    static async Task<string> Register()
+    {
+        _ = TestApp.Window;
+        string email = $"u{Guid.NewGuid():N}@example.com";
+        Gbl.User.Model = new AppUserModel { Email = email, Name = "NEW RIDER" };
+        Assert.True(JsonHelper.IsSuccessTrue(await Gbl.User.SaveToServer()));
+        await TestApp.LogIn(email, "<fixed-password>");
+        return email;
+    }
+
+    static System.Text.Json.Nodes.JsonNode ServerClient(string email) =>
+        ApiServer.State["Clients"]!.AsArray().First(c => (string?)c!["Email"] == email)!;
+
+    [Fact]
+    public async Task ANewClientRegistersLogsInAndIsStored()
+    {
+        string email = await Register();
+
+        Assert.Equal(email, Gbl.User.Model.Email);
+        Assert.Equal("NEW RIDER", Gbl.User.Model.Name);
+        Assert.True(Gbl.User.Model.Id > 2);
+        Assert.True(await Gbl.User.IsLogged());
+        await Gbl.User.Read();
+        Assert.Equal(email, Gbl.User.Model.Email);
+    }
+
+    [Fact]
+    public async Task AWrongPasswordOrAnUsedEmailIsRefusedWithTheServersAnswer()
+    {
+        _ = TestApp.Window;
+        Gbl.User.Model = new AppUserModel { Email = "ana@example.com", Password = "wrong" };
+        string resp = await Gbl.User.ReadFromServer();
+        Assert.Contains(JsonHelper.JsonRespFalse, resp);
+        Assert.Equal(0, Gbl.User.Model.Id);
+
+        Gbl.User.Model = new AppUserModel { Email = "ana@example.com" };
+        Assert.Contains(JsonHelper.JsonRespFalse, await Gbl.User.SaveToServer());
+    }
+
+    [Fact]
+    public async Task TheFcmTokenAndAPasswordResetReachTheServersClient()
+    {
+        string email = await Register();
+
+        Gbl.User.Model.App_FCM_Token = "fcm-token-1";
+        Assert.True(JsonHelper.IsSuccessTrue(await Gbl.User.SaveFMCToken()));
+        Assert.Equal("fcm-token-1", (string?)ServerClient(email)["App_FCM_Token"]);
+
+        Assert.True(JsonHelper.IsSuccessTrue(await Gbl.User.ResetPwFromServer()));
+        Assert.NotEqual("<fixed-password>", (string?)ServerClient(email)["Password"]);
+    }
+
+    [Fact]
+    public void DecryptGivesBackWhatEncryptTookAndLeavesOtherTextAlone()
+    {
+        Assert.Equal("ana@example.com;pw;42", Gbl.DecryptString(Gbl.EncryptString("ana@example.com;pw;42")));
+        Assert.Equal("not base64!", Gbl.DecryptString("not base64!"));
+    }
+}
