@@ -35,6 +35,11 @@ public class TripsListViewModel
         {
           try
           {
+            var audioManager = Plugin.Maui.Audio.AudioManager.Current;
+            var audioStream = await FileSystem.OpenAppPackageFileAsync("click_double.wav");
+            var audioPlayer = audioManager.CreatePlayer(audioStream);
+            audioPlayer.Play();
+
             var trip = e as TripListViewItem;
             var vPopup = new TextInputPopup("Despachar Servicio Al Movil:", "", true);
 
@@ -97,6 +102,11 @@ public class TripsListViewModel
         {
           try
           {
+            var audioManager = Plugin.Maui.Audio.AudioManager.Current;
+            var audioStream = await FileSystem.OpenAppPackageFileAsync("click_double.wav");
+            var audioPlayer = audioManager.CreatePlayer(audioStream);
+            audioPlayer.Play();
+
             var trip = e as TripListViewItem;
 
             var vPopup =

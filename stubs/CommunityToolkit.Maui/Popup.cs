@@ -16,10 +16,15 @@ namespace CommunityToolkit.Maui.Views
 
         public Task CloseAsync(CancellationToken token = default) => Close(null);
 
+        /// <summary>
+        /// Pops the popup's own page, once no page shown after it is still above it.
+        /// </summary>
         protected async Task Close(object? result)
         {
             await Shown;
-            if (Host != null && Host.ModalStack.Count > 0)
+            while (Host != null && Host.ModalStack.Contains(Parent) && Host.ModalStack[^1] != Parent)
+                await Task.Delay(50);
+            if (Host != null && Host.ModalStack.Contains(Parent))
                 await Host.PopModalAsync();
             Closed.TrySetResult(result);
         }

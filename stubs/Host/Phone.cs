@@ -1,6 +1,7 @@
 // Stand-in for the phone: sets the platform services that a phone gives the app (dispatcher, file
 // system, location, browser), starts the app as the phone does and reads its pages' texts.
 using System.Reflection;
+using LantaNia.AppModel;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Dispatching;
 
@@ -14,7 +15,7 @@ public static class Phone
 
     public static void Setup(string? appDataDirectory = null)
     {
-        AppDataDirectory = appDataDirectory ?? Directory.CreateTempSubdirectory("lantania").FullName;
+        AppDataDirectory = string.IsNullOrEmpty(appDataDirectory) ? Directory.CreateTempSubdirectory("lantania").FullName : appDataDirectory;
         Directory.CreateDirectory(AppDataDirectory);
         DispatcherProvider.SetCurrent(new HostDispatcherProvider());
         SetPlatform(typeof(FileSystem), typeof(IFileSystem), new HostFileSystem());
@@ -83,6 +84,13 @@ public static class Phone
     {
         Setup(args.Length > 0 ? args[0] : null);
         Window window = Start();
+        if (args.Length > 2)
+        {
+            // The phone's signed-in user: logged in and stored as the app does.
+            Gbl.User.Model = new AppUserModel { Email = args[1], Password = args[2] };
+            Console.WriteLine("Log in: " + Gbl.User.ReadFromServer().Result);
+            Gbl.User.Save().Wait();
+        }
         Shell shell = (Shell)window.Page!;
         foreach (ShellContent content in shell.Items.SelectMany(i => i.Items).SelectMany(s => s.Items))
         {

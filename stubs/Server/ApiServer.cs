@@ -50,7 +50,6 @@ public static class ApiServer
         builder.Logging.ClearProviders();
         var app = builder.Build();
         State = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))!.AsObject();
-        State["Trips"] = new JsonArray();
         foreach (var action in Actions)
         {
             app.MapPost("/api/" + action.Key, async (HttpRequest request) =>

@@ -1,5 +1,5 @@
 using LantaNia.AppData;
-using LantaNia.AppModel;
+using LantaNia.Host;
 
 namespace LantaNia.Tests;
 
@@ -9,7 +9,7 @@ public class StartTests
     public async Task TheWindowOpensTheShellWithItsFourPagesAndTheTablesExist()
     {
         Shell shell = TestApp.Shell;
-        var pages = shell.Items.SelectMany(i => i.Items).SelectMany(s => s.Items).Select(c => c.ContentTemplate.CreateContent().GetType()).ToList();
+        var pages = shell.Items.SelectMany(i => i.Items).SelectMany(s => s.Items).Select(c => Phone.ShowPage(c).GetType()).ToList();
         Assert.Equal(new[] { typeof(TripsPage), typeof(MsgPage), typeof(AboutPage), typeof(TestPage) }, pages);
 
         var tables = await new SQLiteHelper().db.QueryScalarsAsync<string>("SELECT name FROM sqlite_master WHERE type='table'");

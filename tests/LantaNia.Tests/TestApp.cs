@@ -46,13 +46,48 @@ public static class TestApp
         await Gbl.User.Save();
     }
 
+    /// <summary>
+    /// Registers a new client on the server and logs in as it.
+    /// </summary>
+    public static async Task<string> Register()
+    {
+        _ = Window;
+        string email = $"u{Guid.NewGuid():N}@example.com";
+        Gbl.User.Model = new AppUserModel { Email = email, Name = "NEW RIDER" };
+        Assert.True(AppServices.JsonHelper.IsSuccessTrue(await Gbl.User.SaveToServer()));
+        await LogIn(email, "<fixed-password>");
+        return email;
+    }
+
     public static Task LogInRider() => LogIn("ana@example.com", "ana-pass-1");
 
     public static Task LogInPartner() => LogIn("hotel@example.com", "hotel-pass-2");
 
+    /// <summary>
+    /// The popup of type T once it is the top modal page on the Shell.
+    /// </summary>
+    public static async Task<T> Popup<T>() where T : CommunityToolkit.Maui.Views.Popup
+    {
+        await Until(() => Shell.Navigation.ModalStack.LastOrDefault() is ContentPage { Content: T });
+        return (T)((ContentPage)Shell.Navigation.ModalStack.Last()).Content;
+    }
+
+    public static void Press(Element root, string name) => ((IButtonController)root.FindByName<VisualElement>(name)).SendClicked();
+
     public static async Task Until(Func<bool> condition, int seconds = 10)
     {
-        for (int i = 0; i < seconds * 20 && !condition(); i++)
+        bool Holds()
+        {
+            try
+            {
+                return condition();
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
+        }
+        for (int i = 0; i < seconds * 20 && !Holds(); i++)
             await Task.Delay(50);
         Assert.True(condition());
     }

@@ -6,23 +6,13 @@ namespace LantaNia.Tests;
 
 public class UserTests
 {
-    static async Task<string> Register()
-    {
-        _ = TestApp.Window;
-        string email = $"u{Guid.NewGuid():N}@example.com";
-        Gbl.User.Model = new AppUserModel { Email = email, Name = "NEW RIDER" };
-        Assert.True(JsonHelper.IsSuccessTrue(await Gbl.User.SaveToServer()));
-        await TestApp.LogIn(email, "<fixed-password>");
-        return email;
-    }
-
     static System.Text.Json.Nodes.JsonNode ServerClient(string email) =>
         ApiServer.State["Clients"]!.AsArray().First(c => (string?)c!["Email"] == email)!;
 
     [Fact]
     public async Task ANewClientRegistersLogsInAndIsStored()
     {
-        string email = await Register();
+        string email = await TestApp.Register();
 
         Assert.Equal(email, Gbl.User.Model.Email);
         Assert.Equal("NEW RIDER", Gbl.User.Model.Name);
@@ -48,7 +38,7 @@ public class UserTests
     [Fact]
     public async Task TheFcmTokenAndAPasswordResetReachTheServersClient()
     {
-        string email = await Register();
+        string email = await TestApp.Register();
 
         Gbl.User.Model.App_FCM_Token = "fcm-token-1";
         Assert.True(JsonHelper.IsSuccessTrue(await Gbl.User.SaveFMCToken()));
