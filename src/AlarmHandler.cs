@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Plugin.LocalNotification;
 
 namespace LantaNia
 {

@@ -15,7 +15,6 @@ using System.Threading.Tasks;
 using LantaNia.AppLogic;
 using LantaNia.AppModel;
 using LantaNia.AppServices;
-using LantaNia.AppStores;
 
 namespace LantaNia
 {

@@ -52,6 +52,8 @@ namespace LantaNia
                 // Runs on every activity creation; creating an existing channel again leaves it as
                 // it was.
                 CreateNotificationChannel();
+                // The foreground service runs Syncer, the trip-status loop.
+                StartForegroundService(new Intent(this, typeof(ForegroundService)));
                 EnableEdgeToEdge();
 
                 if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.Lollipop)
@@ -127,9 +129,7 @@ namespace LantaNia
         {
             try
             {
-                // Channels exist from API 26; this check begins at 27, so API 26 gets no
-                // "ChannelPN" channel.
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 27)
+                if ((int)Android.OS.Build.VERSION.SdkInt >= 26)
                 {
                     NotificationChannel channel = new NotificationChannel(Channel_ID, "Test Notification Channel", NotificationImportance.Default);
                     NotificationManager notificationManager = (NotificationManager)GetSystemService(Context.NotificationService);

@@ -1,4 +1,10 @@
 using CommunityToolkit.Maui;
+#if ANDROID
+using Microsoft.Maui.Controls.Maps;
+using Microsoft.Maui.Maps;
+using Microsoft.Maui.Maps.Handlers;
+using MauiMaps;
+#endif
 
 namespace LantaNia;
 
@@ -10,6 +16,12 @@ public static class MauiProgram
         builder
             .UseMauiApp<App>()
             .UseMauiCommunityToolkit();
+#if ANDROID
+        builder.UseMauiMaps();
+        builder.ConfigureMauiHandlers(handlers => handlers.AddHandler<Microsoft.Maui.Controls.Maps.Map, CustomMapHandler>());
+        MapHandler.Mapper.ModifyMapping(nameof(IMap.Pins), (handler, map, action) => CustomMapHandler.CustomMapPins(handler, map));
+        builder.Services.AddSingleton<INotificationManagerService, NotificationManagerService>();
+#endif
 
         return builder.Build();
     }

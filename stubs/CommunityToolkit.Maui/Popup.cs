@@ -17,11 +17,14 @@ namespace CommunityToolkit.Maui.Views
         public Task CloseAsync(CancellationToken token = default) => Close(null);
 
         /// <summary>
-        /// Pops the popup's own page, once no page shown after it is still above it.
+        /// Pops the popup's own page: a page pushed from a page not yet in a window reaches the
+        /// window's modal stack a little later, and pages shown after it close first.
         /// </summary>
         protected async Task Close(object? result)
         {
             await Shown;
+            for (int i = 0; i < 40 && Host != null && !Host.ModalStack.Contains(Parent); i++)
+                await Task.Delay(50);
             while (Host != null && Host.ModalStack.Contains(Parent) && Host.ModalStack[^1] != Parent)
                 await Task.Delay(50);
             if (Host != null && Host.ModalStack.Contains(Parent))

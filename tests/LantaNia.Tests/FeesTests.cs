@@ -41,5 +41,16 @@ public class FeesTests
         Assert.Equal(0.19M, Gbl.FeeParams.Model.FeeServiceTax);
         Assert.Equal(0, Gbl.DecPre);
         Assert.Equal("###,##0", Gbl.FmtPrice);
+
+        var fees = ApiServer.State["Fees"]![0]!;
+        fees["FmtCents"] = true;
+        fees["Version"] = (int)fees["Version"]! + 1;
+        await Gbl.FeeParams.CheckSvrVer();
+        await Gbl.FeeParams.Read();
+        Assert.Equal((2, "###,##0.#0"), (Gbl.DecPre, Gbl.FmtPrice));
+
+        fees["FmtCents"] = false;
+        fees["Version"] = (int)fees["Version"]! + 1;
+        await Gbl.FeeParams.CheckSvrVer();
     }
 }

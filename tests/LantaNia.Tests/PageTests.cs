@@ -1,3 +1,4 @@
+using CommunityToolkit.Maui.Extensions;
 using LantaNia.AppData;
 using LantaNia.AppLogic;
 using LantaNia.AppModel;
@@ -56,6 +57,17 @@ public class PageTests
         Assert.Equal("CALLE 100 # 15-20", (await TestApp.Popup<TextViewPopup>()).LblMsg.Text);
         TestApp.Press(await TestApp.Popup<TextViewPopup>(), "btnOk");
         await TestApp.Until(() => TestApp.Shell.Navigation.ModalStack.Count == 0);
+    }
+
+    [Fact]
+    public async Task InfoServicePopupClosesOnOk()
+    {
+        var shown = TestApp.Shell.ShowPopupAsync(new InfoServicePopup());
+
+        TestApp.Press(await TestApp.Popup<InfoServicePopup>(), "btnOk");
+
+        await shown;
+        Assert.Empty(TestApp.Shell.Navigation.ModalStack);
     }
 
     [Fact]
