@@ -1,6 +1,5 @@
 using CommunityToolkit.Maui;
 #if ANDROID
-using Microsoft.Maui.Controls.Maps;
 using Microsoft.Maui.Maps;
 using Microsoft.Maui.Maps.Handlers;
 using MauiMaps;

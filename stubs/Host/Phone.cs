@@ -1,5 +1,6 @@
 // Stand-in for the phone: sets the platform services that a phone gives the app (dispatcher, file
-// system, location, browser), starts the app as the phone does and reads its pages' texts.
+// system, location, browser, named font sizes, the window's handler), starts the app as the phone
+// does and reads its pages' texts.
 using System.Reflection;
 using LantaNia.AppModel;
 using Microsoft.Maui.Controls.Internals;
