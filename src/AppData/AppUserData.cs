@@ -50,6 +50,9 @@ namespace LantaNia.AppData
                 List<AppUserModel> list = await sqlite.db.QueryAsync<AppUserModel>(sql, obj.Id);
                 if (list.Count <= 0)
                 {
+                    // The table holds the one signed-in user, so another user is cleared before
+                    // the insert.
+                    rows = await sqlite.db.ExecuteAsync("DELETE FROM Users;");
                     rows = await sqlite.db.InsertAsync(obj);
                 }
                 else

@@ -35,11 +35,6 @@ public class TripsListViewModel
         {
           try
           {
-            var audioManager = Plugin.Maui.Audio.AudioManager.Current;
-            var audioStream = await FileSystem.OpenAppPackageFileAsync("click_double.wav");
-            var audioPlayer = audioManager.CreatePlayer(audioStream);
-            audioPlayer.Play();
-
             var trip = e as TripListViewItem;
             var vPopup = new TextInputPopup("Despachar Servicio Al Movil:", "", true);
 
@@ -102,11 +97,6 @@ public class TripsListViewModel
         {
           try
           {
-            var audioManager = Plugin.Maui.Audio.AudioManager.Current;
-            var audioStream = await FileSystem.OpenAppPackageFileAsync("click_double.wav");
-            var audioPlayer = audioManager.CreatePlayer(audioStream);
-            audioPlayer.Play();
-
             var trip = e as TripListViewItem;
 
             var vPopup =

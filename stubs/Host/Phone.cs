@@ -1,6 +1,6 @@
 // Stand-in for the phone: sets the platform services that a phone gives the app (dispatcher, file
-// system, location, browser, named font sizes, the window's handler), starts the app as the phone
-// does and reads its pages' texts.
+// system, location, browser, named font sizes, notifications, the window's and its page's
+// handlers), starts the app as the phone does and reads its pages' texts.
 using System.Reflection;
 using LantaNia.AppModel;
 using Microsoft.Maui.Controls.Internals;
@@ -13,6 +13,7 @@ public static class Phone
     public static string AppDataDirectory { get; private set; } = "";
     public static Location Position { get; set; } = new Location(0, 0);
     public static List<Uri> OpenedUris { get; } = new();
+    public static List<string> Notifications { get; } = new();
 
     public static void Setup(string? appDataDirectory = null)
     {
@@ -39,9 +40,10 @@ public static class Phone
     {
         MauiApp mauiApp = MauiProgram.CreateMauiApp();
         IApplication app = mauiApp.Services.GetRequiredService<IApplication>();
-        MauiContext context = new MauiContext(mauiApp.Services);
+        MauiContext context = new MauiContext(new HostServices(mauiApp.Services));
         Window window = (Window)app.CreateWindow(new ActivationState(context));
         window.Handler = new HostWindowHandler(context);
+        window.Page!.Handler = new HostPageHandler(context);
         return window;
     }
 
@@ -115,6 +117,45 @@ class HostWindowHandler : Microsoft.Maui.Handlers.ElementHandler<IWindow, object
     }
 
     protected override object CreatePlatformElement() => new object();
+}
+
+/// <summary>
+/// The window's page's handler: it draws nothing and only hands the page the same MauiContext.
+/// </summary>
+class HostPageHandler : Microsoft.Maui.Handlers.ViewHandler<IView, object>
+{
+    public HostPageHandler(IMauiContext context) : base(new PropertyMapper<IView, HostPageHandler>())
+    {
+        SetMauiContext(context);
+    }
+
+    protected override object CreatePlatformView() => new object();
+}
+
+/// <summary>
+/// The phone's services on top of the app's own: its notifications.
+/// </summary>
+class HostServices : IServiceProvider
+{
+    readonly IServiceProvider app;
+    readonly HostNotificationManagerService notifications = new();
+
+    public HostServices(IServiceProvider app) => this.app = app;
+
+    public object? GetService(Type serviceType) =>
+        serviceType == typeof(INotificationManagerService) ? notifications : app.GetService(serviceType);
+}
+
+/// <summary>
+/// Notifications are written to standard output; there is no screen to post them on.
+/// </summary>
+class HostNotificationManagerService : INotificationManagerService
+{
+    public void SendNotification(string title, string message, DateTime? notifyTime = null)
+    {
+        Phone.Notifications.Add(title + ": " + message);
+        Console.WriteLine("Notification: " + title + ": " + message);
+    }
 }
 
 class HostDispatcherProvider : IDispatcherProvider

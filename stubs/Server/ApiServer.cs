@@ -118,6 +118,9 @@ public static class ApiServer
                 throw new InvalidOperationException("email already registered");
             int id = Clients.Max(c => (int)c!["Id"]!) + 1;
             given["Id"] = id;
+            // A new client is a rider of the office whose fees the server holds.
+            given["OfficeId"] = State["Fees"]![0]!["OfficeId"]!.DeepClone();
+            given["IsPartner"] = false;
             Clients.Add(given);
             return id;
         }

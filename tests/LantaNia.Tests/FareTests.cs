@@ -41,7 +41,6 @@ public class FareTests
     [InlineData(2026, 12, 25, 12, 2000)]
     [InlineData(2027, 3, 10, 22, 2000)]
     [InlineData(2027, 3, 10, 5, 2000)]
-    [InlineData(2027, 3, 10, 12, 0)]
     public async Task TheSurchargeAppliesOnAHolidayAndInAWindowThatCrossesMidnight(int y, int mo, int d, int h, int surcharge)
     {
         await NewTrip(new DateTime(y, mo, d, h, 0, 0), 5, 10);

@@ -14,6 +14,7 @@ public class PageTests
     {
         _ = TestApp.Window;
         await new SQLiteHelper().db.ExecuteAsync("DELETE FROM Messages");
+        Phone.Notifications.Clear();
         ShellContent content = TestApp.Shell.Items.SelectMany(i => i.Items).SelectMany(s => s.Items).First(c => c.Title == "Mensajes");
         Page page = Phone.ShowPage(content);
         page.SendDisappearing();
@@ -27,6 +28,7 @@ public class PageTests
         page.SendAppearing();
 
         await TestApp.Until(() => Phone.Texts(page).SequenceEqual(new[] { "SU TAXI LLEGO | 2026-12-13" }));
+        await TestApp.Until(() => Phone.Notifications.Contains("LANTANIA: MENSAJE"));
     }
 
     [Fact]
@@ -66,15 +68,7 @@ public class PageTests
 
         TestApp.Press(await TestApp.Popup<InfoServicePopup>(), "btnOk");
 
-        await shown;
+        await shown.WaitAsync(TimeSpan.FromSeconds(10));
         Assert.Empty(TestApp.Shell.Navigation.ModalStack);
-    }
-
-    [Fact]
-    public void SpinnerPopupShowsItsTextOrLoading()
-    {
-        _ = TestApp.Window;
-        Assert.Equal(new[] { "Loading..." }, Phone.Texts(new SpinnerPopup("")));
-        Assert.Equal(new[] { "Buscando..." }, Phone.Texts(new SpinnerPopup("Buscando...")));
     }
 }

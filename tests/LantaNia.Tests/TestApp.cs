@@ -40,7 +40,6 @@ public static class TestApp
     public static async Task LogIn(string email, string password)
     {
         _ = Window;
-        await new SQLiteHelper().db.ExecuteAsync("DELETE FROM Users");
         Gbl.User.Model = new AppUserModel { Email = email, Password = password };
         Assert.Equal("", await Gbl.User.ReadFromServer());
         await Gbl.User.Save();

@@ -28,14 +28,23 @@ public class TripsPageTests
     static ListView List(TripsPage page) => page.FindByName<ListView>("listTrips");
 
     /// <summary>
-    /// Presses a button of the row of that trip, its ItemTemplate bound to the row's item.
+    /// A button of the row of that trip, its ItemTemplate bound to the row's item.
     /// </summary>
-    static void PressRow(TripsPage page, long id, string text)
+    static Button RowButton(TripsPage page, long id, string text)
     {
         var item = List(page).ItemsSource.Cast<TripListViewItem>().First(i => i.Id == id);
         var cell = (ViewCell)List(page).ItemTemplate.CreateContent();
         cell.BindingContext = item;
-        var button = cell.View.GetVisualTreeDescendants().OfType<Button>().First(b => b.Text == text);
+        return cell.View.GetVisualTreeDescendants().OfType<Button>().First(b => b.Text == text);
+    }
+
+    /// <summary>
+    /// Presses a row's button, as a user can only when it shows.
+    /// </summary>
+    static void PressRow(TripsPage page, long id, string text)
+    {
+        var button = RowButton(page, id, text);
+        Assert.True(button.IsVisible);
         ((IButtonController)button).SendClicked();
     }
 
@@ -70,6 +79,7 @@ public class TripsPageTests
         string row = Phone.Texts(page).First(r => r.Contains("CALLE 5"));
 
         Assert.Equal($"📅{new DateTime(2027, 3, 5, 14, 30, 0):dd-MMM HH:mm} | 🕖RESERVA | 👤Ana Rider 🚥PENDING | 🏠CALLE 5 | 📍AEROPUERTO | 💲11,100", row);
+        Assert.False(RowButton(page, id, "DESPACHAR").IsVisible);
         long next = await AskTrip("CALLE 6");
         await Reload(page, () => ((IButtonController)page.GetVisualTreeDescendants().OfType<ImageButton>().First()).SendClicked(),
             t => t.Any(r => r.Contains("CALLE 6")));

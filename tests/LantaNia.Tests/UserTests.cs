@@ -20,6 +20,25 @@ public class UserTests
         Assert.True(await Gbl.User.IsLogged());
         await Gbl.User.Read();
         Assert.Equal(email, Gbl.User.Model.Email);
+
+        await Gbl.FeeParams.CheckSvrVer();
+        Gbl.Trip.Clear();
+        Gbl.Trip.Model.IsFreeDropoff = true;
+        Gbl.Trip.Model.AddressToPickup = "CALLE 1";
+        Gbl.Trip.Model.PriceTotal = 9800;
+        string resp = await Gbl.Trip.HttpAskTrip();
+        Assert.Equal($"SERVICIO # {Gbl.Trip.Model.id} REGISTRADO, ESPERE ASIGANACIÓN DE VEHICULO.", resp);
+        var trip = ApiServer.State["Trips"]!.AsArray().First(t => (long)t!["id"]! == Gbl.Trip.Model.id)!;
+        Assert.Equal(Gbl.User.Model.Id, (int)trip["ClientId"]!);
+    }
+
+    [Fact]
+    public async Task ASecondSignInSendsTheNewUsersToken()
+    {
+        await TestApp.LogInRider();
+        await TestApp.LogInPartner();
+
+        Assert.StartsWith("hotel@example.com;hotel-pass-2;", Gbl.DecryptString(await Gbl.GetCurToken()));
     }
 
     [Fact]

@@ -35,7 +35,7 @@ public class NotificationManagerService : INotificationManagerService
         intent.PutExtra(MessageKey, message);
         PendingIntent pendingIntent = PendingIntent.GetBroadcast(Platform.AppContext, pendingIntentId++, intent, PendingIntentFlags.CancelCurrent | PendingIntentFlags.Immutable)!;
         AlarmManager alarmManager = (AlarmManager)Platform.AppContext.GetSystemService(Context.AlarmService)!;
-        alarmManager.SetExact(AlarmType.RtcWakeup, new DateTimeOffset(notifyTime.Value).ToUnixTimeMilliseconds(), pendingIntent);
+        alarmManager.Set(AlarmType.RtcWakeup, new DateTimeOffset(notifyTime.Value).ToUnixTimeMilliseconds(), pendingIntent);
     }
 
     public void Show(string title, string message)
