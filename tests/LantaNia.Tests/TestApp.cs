@@ -1,4 +1,3 @@
-using LantaNia.AppData;
 using LantaNia.AppModel;
 using LantaNia.Host;
 using LantaNia.Server;
