@@ -114,7 +114,7 @@ namespace LantaNia
                 ThrMain = new Thread(new ThreadStart(this.BucleMain));
                 ThrMain.Start();
             }
-            catch (Exception x) { Console.WriteLine(x.Message); }
+            catch (Exception x) { SwRun = false; Console.WriteLine(x.Message); }
         }
         [return: GeneratedEnum]
         public override StartCommandResult OnStartCommand(Android.Content.Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId)

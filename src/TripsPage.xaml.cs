@@ -80,11 +80,10 @@ namespace LantaNia
                 this.ShowPopup(loadingPopup, new PopupOptions { Shape = null }); // Show the popup.
 
 
-                // Clearing before the await means the list is briefly empty, and two overlapping
-                // loads can both add rows to it.
-                List.Trips.Clear();
-
                 await Gbl.Trip.HttpGetTripsList();
+
+                // Cleared after the await, so a load that overlaps another one replaces its rows.
+                List.Trips.Clear();
 
                 // An empty result still adds one placeholder row, so the list never shows as
                 // blank.

@@ -27,8 +27,8 @@ namespace LantaNia.AppLogic
         /// <returns></returns>
         public async Task<string> Read()
         {
-            // Failures are only logged. The result is an empty string whether or not the read
-            // succeeded.
+            // Failures are logged and their message is returned; a read that succeeds returns an
+            // empty string.
             string Resp = "";
             try
             {
@@ -53,6 +53,7 @@ namespace LantaNia.AppLogic
             {
 
                 Gbl.FileLogError("AppFeesLogic.Read:" + e.Message);
+                Resp = e.Message;
             }
             return Resp;
         }
@@ -240,8 +241,6 @@ namespace LantaNia.AppLogic
         /// <returns></returns>
         public async Task<string> CheckSvrVer()
         {
-            // This text is also returned when the sync throws, because the catch block does not
-            // change Resp.
             string Resp = "Is up to date.";
             try
             {
@@ -252,9 +251,9 @@ namespace LantaNia.AppLogic
                 // a full reload.
                 if (this.Model.Version != Ver)
                 {
-                    this.Model = await Data.GetSvrFeesGrl();
+                    this.Model = await Data.GetSvrFeesGrl() ?? new AppFeesModel();
                     // A null response or version 0 is not stored. In that case this.Model keeps
-                    // the server response, which may be null.
+                    // the server response, or an empty model for a null one.
                     if (this.Model != null && this.Model.Version > 0)
                     {
                         // The list starts with "0" so it is never empty. Each saved vehicle type
@@ -306,6 +305,7 @@ namespace LantaNia.AppLogic
                 // Failures are logged through HttpLogError rather than the file log used elsewhere
                 // in this class.
                 Gbl.HttpLogError("AppFeesLogic.CheckSvrVer:" + e.Message);
+                Resp = e.Message;
             }
             return Resp;
         }

@@ -45,10 +45,10 @@ namespace LantaNia.AppLogic
             string Resp = "";
             try
             {
-                // A new user (Id of 0 or less) is sent with a fixed password.
+                // A new user (Id of 0 or less) is sent with a random password of its own.
                 if (this.Model.Id <= 0)
                 {
-                    this.Model.Password = "<fixed-password>";
+                    this.Model.Password = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(16));
                 }
                 Resp = await Data.SaveToServer(this.Model);
             }
@@ -102,8 +102,8 @@ namespace LantaNia.AppLogic
             }
             catch (Exception e)
             {
-                // After an exception, Resp is still empty, which matches the success result.
                 Gbl.FileLogError("AppUserLogic.ReadFromServer:" + e.Message);
+                Resp = e.Message;
             }
             return Resp;
         }
@@ -144,6 +144,7 @@ namespace LantaNia.AppLogic
             catch (Exception e)
             {
                 Gbl.FileLogError("AppUserLogic.Read:" + e.Message);
+                Resp = e.Message;
             }
             return Resp;
         }

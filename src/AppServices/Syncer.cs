@@ -54,6 +54,7 @@ namespace LantaNia.AppServices
                 await Task.Run(() =>
                 {
                     SwRun = false;
+                    ThrSync = null;
                 });
             }
             catch (Exception ex)
@@ -64,9 +65,11 @@ namespace LantaNia.AppServices
 
         private static async void BucleSync()
         {
+            // A loop that a later Start has replaced leaves, so only one loop runs.
+            Thread? thrSync = ThrSync;
             try
             {
-                while (SwRun)
+                while (SwRun && thrSync == ThrSync)
                 {
                     await SyncStatus();
                     await Task.Delay(10000);
@@ -81,7 +84,7 @@ namespace LantaNia.AppServices
             }
             finally
             {
-                if (SwRun)
+                if (SwRun && thrSync == ThrSync)
                 {
                     await SyncStatus();
                     await Task.Delay(5000);

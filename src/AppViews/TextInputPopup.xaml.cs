@@ -76,8 +76,8 @@ public partial class TextInputPopup : Popup<string>
             var audioPlayer1 = AudioManager.Current.CreatePlayer(stream1);
             audioPlayer1.Play();
 
-            // Cancel returns "0", which a numeric entry of 0 also returns.
-            await CloseAsync("0");
+            // Cancel returns an empty string, so the caller sends nothing.
+            await CloseAsync(string.Empty);
         }
         catch (Exception x)
         {

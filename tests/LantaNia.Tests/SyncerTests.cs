@@ -24,7 +24,14 @@ public class SyncerTests
         Syncer.Start();
         await TestApp.Until(() => got.Count >= 2, 15);
         Syncer.Stop();
+        await TestApp.Until(() => !Syncer.IsRunning);
+        // Started again before the stopped loop wakes: one loop polls, once in 10 s.
+        Syncer.Start();
         int count = got.Count;
+        await Task.Delay(10500);
+        Assert.Equal(count + 1, got.Count);
+        Syncer.Stop();
+        count = got.Count;
         await Task.Delay(11000);
         Syncer.GotSync -= onSync;
 

@@ -53,7 +53,7 @@ public static class TestApp
         string email = $"u{Guid.NewGuid():N}@example.com";
         Gbl.User.Model = new AppUserModel { Email = email, Name = "NEW RIDER" };
         Assert.True(AppServices.JsonHelper.IsSuccessTrue(await Gbl.User.SaveToServer()));
-        await LogIn(email, "<fixed-password>");
+        await LogIn(email, Gbl.User.Model.Password);
         return email;
     }
 

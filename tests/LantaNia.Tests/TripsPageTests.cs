@@ -119,7 +119,12 @@ public class TripsPageTests
 
         PressRow(page, id, "DESPACHAR");
         var popup = await TestApp.Popup<TextInputPopup>();
-        await Reload(page, () => TestApp.Press(popup, "btnCancel"), t => t.Any(r => r.Contains("CALLE 8")));
+        bool reloaded = false;
+        ((System.Collections.Specialized.INotifyCollectionChanged)List(page).ItemsSource).CollectionChanged += (s, e) => reloaded = true;
+        TestApp.Press(popup, "btnCancel");
+        await Loaded(t => t.Any(r => r.Contains("CALLE 8")), page);
+        await Task.Delay(1000);
+        Assert.False(reloaded);
         PressRow(page, id, "DESPACHAR");
         TestApp.Press(await TestApp.Popup<TextInputPopup>(), "btnOk");
         await Loaded(t => t.Any(r => r.Contains("CALLE 8")), page);

@@ -30,6 +30,9 @@ public class UserTests
         Assert.Equal($"SERVICIO # {Gbl.Trip.Model.id} REGISTRADO, ESPERE ASIGANACIÓN DE VEHICULO.", resp);
         var trip = ApiServer.State["Trips"]!.AsArray().First(t => (long)t!["id"]! == Gbl.Trip.Model.id)!;
         Assert.Equal(Gbl.User.Model.Id, (int)trip["ClientId"]!);
+
+        // Each new client gets a password of its own.
+        Assert.NotEqual((string?)ServerClient(email)["Password"], (string?)ServerClient(await TestApp.Register())["Password"]);
     }
 
     [Fact]
@@ -58,13 +61,14 @@ public class UserTests
     public async Task TheFcmTokenAndAPasswordResetReachTheServersClient()
     {
         string email = await TestApp.Register();
+        string password = Gbl.User.Model.Password;
 
         Gbl.User.Model.App_FCM_Token = "fcm-token-1";
         Assert.True(JsonHelper.IsSuccessTrue(await Gbl.User.SaveFMCToken()));
         Assert.Equal("fcm-token-1", (string?)ServerClient(email)["App_FCM_Token"]);
 
         Assert.True(JsonHelper.IsSuccessTrue(await Gbl.User.ResetPwFromServer()));
-        Assert.NotEqual("<fixed-password>", (string?)ServerClient(email)["Password"]);
+        Assert.NotEqual(password, (string?)ServerClient(email)["Password"]);
     }
 
     [Fact]
