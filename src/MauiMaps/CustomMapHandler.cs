@@ -64,6 +64,7 @@ namespace MauiMaps
                     if (mapPin is CustomPin customPin)
                     {
                         var imageSource = customPin.ImageSource;
+                        var markers = _markers;
 
                         // Image loading is asynchronous, so custom pins can be added after plain
                         // ones and in a different order than the pin list.
@@ -76,7 +77,12 @@ namespace MauiMaps
                                 markerOption.SetIcon(BitmapDescriptorFactory.FromBitmap(bitmapDrawable.Bitmap));
                             }
 
-                            AddMarker(Map, mapPin, _markers, markerOption);
+                            // A load that ends after the pins were rebuilt adds nothing; the
+                            // rebuild adds this pin again.
+                            if (markers == _markers)
+                            {
+                                AddMarker(Map, mapPin, markers, markerOption);
+                            }
                         });
                     }
                     else
