@@ -94,10 +94,10 @@ namespace LantaNia
                 });
                 // Set before the worker thread starts, so the loop's first check sees true.
                 SwRun = true;
-                var notificationMnaManager = GetSystemService(Context.NotificationService) as NotificationManager;
+                var notificationManager = GetSystemService(Context.NotificationService) as NotificationManager;
                 // The channel must exist before the notification that uses CHANNEL_ID is posted,
                 // or StartForeground has no valid channel.
-                CreateNotificationChannel(notificationMnaManager);
+                CreateNotificationChannel(notificationManager);
                 // Create the foreground service notification
                 notification = new AndroidX.Core.App.NotificationCompat.Builder(this, CHANNEL_ID)
                     .SetAutoCancel(false)
@@ -139,12 +139,12 @@ namespace LantaNia
             SwRun = false;
             Console.WriteLine("Stop...");
         }
-        private void CreateNotificationChannel(NotificationManager notificationMnaManager)
+        private void CreateNotificationChannel(NotificationManager notificationManager)
         {
             try
             {
                 using var channel = new NotificationChannel(CHANNEL_ID, CHANNEL_NAME, NotificationImportance.Max);
-                notificationMnaManager.CreateNotificationChannel(channel);
+                notificationManager.CreateNotificationChannel(channel);
             }
             catch (Exception x)
             {

@@ -112,7 +112,7 @@ namespace LantaNia.AppData
             return LastJsonResp;
         }
 
-        public async Task<string> SaveFMCToken()
+        public async Task<string> SaveFCMToken()
         {
             try
             {
@@ -128,7 +128,7 @@ namespace LantaNia.AppData
             }
             catch (Exception ex)
             {
-                Gbl.FileLogError("AppUserData.SaveFMCToken:" + ex.Message);
+                Gbl.FileLogError("AppUserData.SaveFCMToken:" + ex.Message);
             }
             return LastJsonResp;
         }

@@ -16,7 +16,7 @@ namespace LantaNia.AppLibs
         /// <summary>
         /// Ticks of the given seconds, for the TimeSpan(long) constructor.
         /// </summary>
-        public static long TickToSeconds(long seconds)
+        public static long SecondsToTicks(long seconds)
         {
             return TimeSpan.FromSeconds(seconds).Ticks;
         }

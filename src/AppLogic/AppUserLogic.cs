@@ -60,12 +60,12 @@ namespace LantaNia.AppLogic
             return Resp;
         }
 
-        public async Task<string> SaveFMCToken()
+        public async Task<string> SaveFCMToken()
         {
             string Resp = "";
             try
             {
-                Resp = await Data.SaveFMCToken();
+                Resp = await Data.SaveFCMToken();
             }
             catch (Exception e)
             {

@@ -13,7 +13,7 @@ public static class HttpHelper
   /// be in ticks.
   /// </summary>
   private static long HttpRequestTimeout = 
-    AppLibs.AppMod.TickToSeconds(5);
+    AppLibs.AppMod.SecondsToTicks(5);
 
   /// <summary>
   /// Posts data to AppConfigModel.UrlApi plus action and returns the body as text; on failure the

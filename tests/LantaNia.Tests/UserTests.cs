@@ -64,7 +64,7 @@ public class UserTests
         string password = Gbl.User.Model.Password;
 
         Gbl.User.Model.App_FCM_Token = "fcm-token-1";
-        Assert.True(JsonHelper.IsSuccessTrue(await Gbl.User.SaveFMCToken()));
+        Assert.True(JsonHelper.IsSuccessTrue(await Gbl.User.SaveFCMToken()));
         Assert.Equal("fcm-token-1", (string?)ServerClient(email)["App_FCM_Token"]);
 
         Assert.True(JsonHelper.IsSuccessTrue(await Gbl.User.ResetPwFromServer()));
