@@ -287,8 +287,8 @@ namespace LantaNia.AppLogic
                 {
                     // Kilometres are converted to miles for display only, and the Model keeps
                     // kilometres. For example, 16.09 km is shown as 10 Mi.
-                    FactDistance = (Model.FactKm / (decimal)1.609);
-                    GuestDistance = (Model.GuestKm / (decimal)1.609);
+                    FactDistance = (Model.FactKm / 1.609M);
+                    GuestDistance = (Model.GuestKm / 1.609M);
                     MileKm = "Mi";
                 }
                 await Task.Run(() => { return true; });

@@ -45,9 +45,9 @@ namespace LantaNia.AppModel
 
                 using (MemoryStream memoryStream = new MemoryStream())
                 {
-                    using (CryptoStream cryptoStream = new CryptoStream((Stream)memoryStream, encryptor, CryptoStreamMode.Write))
+                    using (CryptoStream cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
                     {
-                        using (StreamWriter streamWriter = new StreamWriter((Stream)cryptoStream))
+                        using (StreamWriter streamWriter = new StreamWriter(cryptoStream))
                         {
                             streamWriter.Write(plainInput);
                         }
@@ -74,9 +74,9 @@ namespace LantaNia.AppModel
                     ICryptoTransform decryptor = aes.CreateDecryptor(aes.Key, aes.IV);
                     using (MemoryStream memoryStream = new MemoryStream(buffer))
                     {
-                        using (CryptoStream cryptoStream = new CryptoStream((Stream)memoryStream, decryptor, CryptoStreamMode.Read))
+                        using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                         {
-                            using (StreamReader streamReader = new StreamReader((Stream)cryptoStream))
+                            using (StreamReader streamReader = new StreamReader(cryptoStream))
                             {
                                 return streamReader.ReadToEnd();
                             }
@@ -204,7 +204,7 @@ namespace LantaNia.AppModel
             try
             {
                 number = Math.Ceiling(number);
-                ret = (int)(Math.Ceiling(number / (decimal)ceiling) * (decimal)ceiling);
+                ret = (int)(Math.Ceiling(number / ceiling) * ceiling);
             }
             catch(Exception ex)
             {

@@ -25,7 +25,7 @@ public partial class TextInputPopup : Popup<string>
         InitializeComponent();
         try
         {
-            LblMsg = (Label)lblMessage;
+            LblMsg = lblMessage;
             ImgIcon = imgIcon;
             lblMessage.Text = pMessage;
             if (pIsNumeric)

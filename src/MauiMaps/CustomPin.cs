@@ -35,7 +35,7 @@ namespace MauiMaps
         public Microsoft.Maui.Controls.ImageSource ImageSource
         {
             get => (Microsoft.Maui.Controls.ImageSource)this.GetValue(CustomPin.ImageSourceProperty);
-            set => this.SetValue(CustomPin.ImageSourceProperty, (object)value);
+            set => this.SetValue(CustomPin.ImageSourceProperty, value);
         }
     }
 }
