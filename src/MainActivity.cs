@@ -40,7 +40,7 @@ namespace LantaNia
                 base.OnCreate(savedInstanceState);
                 SetLocale();
                 // Manejar permisos en tiempo de ejecución (para Android 13+)
-                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 33)
+                if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.Tiramisu)
                 {
                     if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.PostNotifications) != Permission.Granted)
                     {
@@ -86,7 +86,7 @@ namespace LantaNia
                 EdgeToEdge.Enable(this);
                 ViewCompat.SetOnApplyWindowInsetsListener(Window.DecorView, new InsetsListener());
                 // SetDecorFitsSystemWindows exists only from API 30.
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 30)
+                if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.R)
                 {
                     Window.SetDecorFitsSystemWindows(false);
                 }
@@ -129,7 +129,7 @@ namespace LantaNia
         {
             try
             {
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 26)
+                if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.O)
                 {
                     NotificationChannel channel = new NotificationChannel(Channel_ID, "Test Notification Channel", NotificationImportance.Default);
                     NotificationManager notificationManager = (NotificationManager)GetSystemService(Context.NotificationService);
