@@ -10,8 +10,7 @@ public partial class App : Application
         {
             // Tables are created once at start-up; a failure is only logged and the app still
             // starts.
-            SQLiteHelper sQLiteHelper = new SQLiteHelper();
-            sQLiteHelper.CreateTables();
+            new SQLiteHelper().CreateTables();
         }
         catch (Exception ex)
         {

@@ -90,10 +90,8 @@ namespace LantaNia.AppData
             List<FeesByCarModel> model = new List<FeesByCarModel>();
             try
             {
-                List<FeesByCarModel> lista = new List<FeesByCarModel>();
                 string sql = "SELECT * FROM FeesByCar;";
-                lista = await sqlite.db.QueryAsync<FeesByCarModel>(sql);
-                model = lista;
+                model = await sqlite.db.QueryAsync<FeesByCarModel>(sql);
             }
             catch (Exception ex)
             {
@@ -168,10 +166,8 @@ namespace LantaNia.AppData
             List<AppFeesHolydayModel> model = new List<AppFeesHolydayModel>();
             try
             {
-                List<AppFeesHolydayModel> lista = new List<AppFeesHolydayModel>();
                 string sql = "SELECT * FROM FeesHolydays;";
-                lista = await sqlite.db.QueryAsync<AppFeesHolydayModel>(sql);
-                model = lista;
+                model = await sqlite.db.QueryAsync<AppFeesHolydayModel>(sql);
             }
             catch (Exception ex)
             {

@@ -34,7 +34,7 @@ namespace LantaNia.AppModel
         public static string EncryptString(string plainInput)
         {
             byte[] iv = new byte[16];
-            byte[]? array;
+            byte[]? encrypted;
 
             using (Aes aes = Aes.Create())
             {
@@ -52,12 +52,12 @@ namespace LantaNia.AppModel
                             streamWriter.Write(plainInput);
                         }
 
-                        array = memoryStream.ToArray();
+                        encrypted = memoryStream.ToArray();
                     }
                 }
             }
 
-            return Convert.ToBase64String(array);
+            return Convert.ToBase64String(encrypted);
         }
 
         public static string DecryptString(string cipherText)
@@ -98,9 +98,7 @@ namespace LantaNia.AppModel
             {
                 if (Gbl.User.Model.Id > 0)
                     await Gbl.User.Read();
-                string s1 = $"{Gbl.User.Model.Email};{Gbl.User.Model.Password};{DateTime.Now.DayOfYear}";
-                string curToken = Gbl.EncryptString(s1);
-                return curToken;
+                return Gbl.EncryptString($"{Gbl.User.Model.Email};{Gbl.User.Model.Password};{DateTime.Now.DayOfYear}");
             }
             catch (Exception ex)
             {

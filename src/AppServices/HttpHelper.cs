@@ -73,11 +73,9 @@ public static class HttpHelper
         Timeout = new TimeSpan(HttpRequestTimeout)
       };
 
-      string baseUrl = pBaseUrl;
-      string action = pAction;
-      string url = baseUrl + action + "?" + pData;
+      string url = pBaseUrl + pAction + "?" + pData;
 
-      Client.BaseAddress = new Uri(baseUrl);
+      Client.BaseAddress = new Uri(pBaseUrl);
       Client.DefaultRequestHeaders.Accept.Clear();
       Client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
       StringContent sc = new StringContent(pData, Encoding.UTF8);

@@ -24,8 +24,7 @@ namespace LantaNia.AppServices
         public static event EventHandler? GotSync;
         private static void OnGotSync(EventArgs e)
         {
-            DateTime curEven= DateTime.Now;
-            GotSync?.Invoke(curEven, e);
+            GotSync?.Invoke(DateTime.Now, e);
         }
 
         public static async void Start()

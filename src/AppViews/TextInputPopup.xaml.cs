@@ -51,7 +51,6 @@ public partial class TextInputPopup : Popup<string>
         {
             // The click sound is played before closing; if the sound file fails to open, the popup
             // stays open.
-            var player1 = AudioManager.Current;
             var stream1 = await FileSystem.OpenAppPackageFileAsync("click_double.wav");
             var audioPlayer1 = AudioManager.Current.CreatePlayer(stream1);
             audioPlayer1.Play();
@@ -71,7 +70,6 @@ public partial class TextInputPopup : Popup<string>
         try
         {
 
-            var player1 = AudioManager.Current;
             var stream1 = await FileSystem.OpenAppPackageFileAsync("click_double.wav");
             var audioPlayer1 = AudioManager.Current.CreatePlayer(stream1);
             audioPlayer1.Play();
